@@ -25,7 +25,7 @@ public class GameCenter : MonoBehaviour
 
     public void LoginGameCenter()
 	{
-		
+		Social.localUser.Authenticate( success => Debug.Log( "Login Game Center: " + success ) );
 	}
 	
 	public void ShowLeaderboard()
@@ -35,6 +35,7 @@ public class GameCenter : MonoBehaviour
 	
 	public void ReportScore( int nScore, TypeMode eMode )
 	{
-
+		string leaderboardID = eMode == TypeMode.BALL_25 ? LeaderboardID25 : LeaderboardID;
+		Social.ReportScore( nScore, leaderboardID, success => Debug.Log( "Report Score: " + success ) );
 	}
 }

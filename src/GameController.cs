@@ -166,7 +166,7 @@ public class GameController : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         _numberBallTxt.text = "X " + _listBall.Count;
         _numberBallTxt.gameObject.SetActive(true);
         _brickManager.CreateNewWaveBrick(_nScore);
-        SetDataBallText(_nPlayerBall, _listBall[0].transform.localPosition.x);
+        SetDataBallText(_listBall.Count, _listBall[0].transform.localPosition.x);
         _saveGame = Export();
         GoogleAnalyticsV4.instance.LogEvent("MainGame", "Start Game : " + _eModeGame, string.Empty, 0);
 
@@ -288,16 +288,16 @@ public class GameController : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         float angle = Utility.CalculateAngel(_vectorA, _vectorB);
         switch (eQuarter)
         {
-            case Quarter.One:
+            case Quarter.Quarter1:
                 angle = -angle;
                 break;
-            case Quarter.Two:
+            case Quarter.Quarter2:
                 angle = -180 + angle;
                 break;
-            case Quarter.Three:
+            case Quarter.Quarter3:
                 angle = 180 - angle;
                 break;
-            case Quarter.Four:
+            case Quarter.Quarter4:
                 break;
         }
 

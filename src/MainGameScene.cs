@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Firebase.Messaging;
-using Stores;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -207,6 +206,8 @@ public class MainGameScene : MonoBehaviour
     private void AfterChoseMode(TypeMode eMode)
     {
         _eTypeMode = eMode;
+        // The new mode's record is read before the replay notifies its first score.
+        _nBestScore = GetBestScore();
 
         // If the mode matches neither case, the label and description are set to empty.
         string content = string.Empty;
