@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,9 @@ public abstract class GameTest : IDisposable
 
     protected string Start()
     {
+        // Each start stands for a new run of the app, where the purchaser's statics begin empty.
+        foreach (var name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            typeof(Purchaser).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         int from = _output.GetStringBuilder().Length;
         Example.Start();
         return _output.ToString().Substring(from);
@@ -43,7 +47,7 @@ public abstract class GameTest : IDisposable
     }
 
     // A saved game, as GameController writes it, for the next start to restore.
-    protected void Saved(int score, int balls, BrickModel[] bricks, BallItemModel[] items = null, TypeMode mode = TypeMode.BALL_1)
+    protected void Saved(int score, int balls, BrickModel[] bricks, BallItemModel[] items = null, TypeMode mode = TypeMode.BALL_1, bool over = false)
     {
         Directory.CreateDirectory(SaveFolder);
         using var file = File.Create(Path.Combine(SaveFolder, "savedGames.abc"));
@@ -52,6 +56,7 @@ public abstract class GameTest : IDisposable
             Score = score,
             NumberBall = balls,
             ModeGame = mode,
+            IsGameOver = over,
             ListBrick = bricks.ToList(),
             ListBallItem = (items ?? new BallItemModel[0]).ToList(),
         });
