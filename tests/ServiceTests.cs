@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 12 and 13: ads and the leaderboard.
+public class ServiceTests : GameTest
+{
+    [Fact]
+    public void InterstitialsShowOnAStartAfterAScoreOver10AndFromTheSecondResumeButNotOverAPanel()
+    {
+        Saved(11, 1, new BrickModel[0]);
+        Start();
+
+        Assert.DoesNotContain("interstitial", Play("pause", "resume"));
+        Assert.Contains("[ads] interstitial shown", Play("pause", "resume"));
+        Assert.DoesNotContain("interstitial", Play("click MainGameScene OnSettingClick", "wait 1", "pause", "resume"));
+        Assert.Contains("[ads] interstitial shown", Play("click PanelSetting OnReplayClick", "wait 1"));
+        Assert.DoesNotContain("interstitial", Play("click MainGameScene OnSettingClick", "wait 1", "click PanelSetting OnReplayClick", "wait 1"));
+    }
+
+    [Fact]
+    public void TheInhouseAdFromRemoteConfigIsDownloadedAndShownWithItsNameAndLink()
+    {
+        Directory.CreateDirectory(SaveFolder);
+        string image = Path.Combine(SaveFolder, "quest.png");
+        File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAEElEQVR4nGP4z8AAQQxwFgBB0gX7h/C5SAAAAABJRU5ErkJggg=="));
+        string config = Path.Combine(SaveFolder, "remote.json");
+        File.WriteAllText(config, $"{{\"LinkFullImage\": \"{new Uri(image)}\", \"GameName\": \"Brick Quest\", \"LinkStore\": \"com.example.quest\", \"NumberShowAds\": \"1\"}}");
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
+        try
+        {
+            Start();
+            Play("wait 1");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("REMOTE_CONFIG", null);
+        }
+
+        Assert.Contains("open: LayerTutorial, LayerInhouseAds", Play("pause", "resume", "pause", "resume", "wait 1", "show"));
+        Assert.Equal("Brick Quest", GameObject.Find("GameName").GetComponent<Text>().text);
+        Assert.Equal((3, 2), (GameObject.Find("FullImage").GetComponent<Image>().sprite.texture.width, GameObject.Find("FullImage").GetComponent<Image>().sprite.texture.height));
+        Assert.Contains("[open] market://details?id=com.example.quest", Play("click PanelInhouseAds OnDownloadClick"));
+        Assert.DoesNotContain("LayerInhouseAds", Play("click PanelInhouseAds OnCloseClick", "wait 1", "show"));
+
+        // The one show is used up, and the image is kept for the next start.
+        Restart();
+        Assert.Contains("[ads] interstitial shown", Play("pause", "resume"));
+        Assert.NotNull(GameObject.Find("AdsManager").GetComponent<AdsManager>().TextureFullImage);
+    }
+
+    [Fact]
+    public void EachGameStartReportsTheLastScoreToItsModesBoard()
+    {
+        Saved(7, 1, new BrickModel[0], mode: TypeMode.BALL_25);
+        Assert.Contains("[leaderboard] signed in", Start());
+
+        string replay = Play("click MainGameScene OnSettingClick", "wait 1", "click PanelSetting OnReplayClick", "wait 1");
+
+        Assert.Contains("[leaderboard] score 7 reported to LEADERBOARD_ID_25_PLACEHOLDER", replay);
+        Assert.Contains("[open] https://play.google.com/store/apps/developer?id=Sample+Developer", Play("click MainGameScene OnLeaderboardClick"));
+    }
+}
