@@ -196,6 +196,9 @@ public static class Example
         if (words.Length == 0) return true;
         switch (words[0])
         {
+            case "drag" when words.Length == 5 && _layers.Any(l => l.activeInHierarchy):
+                Console.WriteLine("the touch lands on the open panel");
+                break;
             case "drag" when words.Length == 5:
                 var from = new PointerEventData { position = new Vector2(float.Parse(words[1]), float.Parse(words[2])) };
                 var to = new PointerEventData { position = new Vector2(float.Parse(words[3]), float.Parse(words[4])) };

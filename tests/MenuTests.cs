@@ -12,7 +12,7 @@ public class MenuTests : GameTest
     {
         Saved(30, 1, new BrickModel[0]);
         Start();
-        Play("drag 0 -300 0 0", "wait 4");
+        Play("click PanelTutorial OnCloseClick", "drag 0 -300 0 0", "wait 4");
 
         Play("click MainGameScene OnModeClick", "wait 1", "click ModeChoseLayer OnModeClick 1", "wait 1");
         string screen = Play("show");

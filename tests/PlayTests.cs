@@ -58,7 +58,7 @@ public class PlayTests : GameTest
         Saved(10, 2, new[] { Brick(2, 3, 1), Brick(6, 3, 3) });
         Start();
 
-        string turn = Play("drag 0 -300 0 0", "wait 4");
+        string turn = Play("click PanelTutorial OnCloseClick", "drag 0 -300 0 0", "wait 4");
 
         Assert.True(Count(turn, "[sound] select_block") >= 2);
         var old = Bricks().Where(b => b.HP <= 3).ToList();
@@ -71,7 +71,7 @@ public class PlayTests : GameTest
         Saved(10, 1, new BrickModel[0], new[] { new BallItemModel { Row = 3, Col = 3 }, new BallItemModel { Row = 1, Col = 0 } });
         Start();
 
-        string turn = Play("drag 0 -300 0 0", "wait 4");
+        string turn = Play("click PanelTutorial OnCloseClick", "drag 0 -300 0 0", "wait 4");
 
         Assert.Contains("[sound] get_score", turn);
         Assert.Equal(3, Balls().Count);
@@ -84,7 +84,7 @@ public class PlayTests : GameTest
         Saved(4, 1, new[] { Brick(5, 0, 3) }, new[] { new BallItemModel { Row = 4, Col = 6 } });
         Start();
 
-        Play("drag 0 -300 0 0", "wait 4");
+        Play("click PanelTutorial OnCloseClick", "drag 0 -300 0 0", "wait 4");
 
         string screen = Play("show");
         Assert.Contains("ScoreText: Score: 5", screen);
@@ -101,7 +101,7 @@ public class PlayTests : GameTest
         Saved(20, 1, new[] { Brick(1, 0, 50), Brick(1, 6, 50) });
         Start();
 
-        string end = Play("drag 0 -300 0 0", "wait 4");
+        string end = Play("click PanelTutorial OnCloseClick", "drag 0 -300 0 0", "wait 4");
 
         Assert.Equal(1, Count(end, "[sound] end_game"));
         Assert.Equal(1, Count(end, "Game Over"));
