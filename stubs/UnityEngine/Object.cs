@@ -131,7 +131,7 @@ namespace UnityEngine
         internal override bool Alive => !_destroyed && !gameObject._destroyed;
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 
-        internal virtual Component Copy()
+        internal Component Copy()
         {
             var copy = (Component)MemberwiseClone();
             copy.awoken = copy.started = false;
@@ -203,8 +203,6 @@ namespace UnityEngine
         }
 
         public Vector3 InverseTransformPoint(Vector3 point) => point - position;
-
-        internal override Component Copy() => throw new System.NotSupportedException();
     }
 
     public class RectTransform : Transform
