@@ -263,7 +263,8 @@ public static class Example
         {
             var brick = child.GetComponent<BrickScript>();
             var item = child.GetComponent<BallItemScript>();
-            if (brick != null) Put(cells, brick.Export().Row, brick.Export().Col, brick.Export().HP.ToString());
+            var model = brick?.Export();
+            if (brick != null) Put(cells, model.Row, model.Col, model.HP.ToString());
             else if (item != null && child.gameObject.layer != ColisionDetect.LayerBall) Put(cells, item.Export().Row, item.Export().Col, "o");
         }
         for (int row = _board._Row - 1; row >= 0; row--)
