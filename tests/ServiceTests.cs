@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -32,7 +33,12 @@ public class ServiceTests : GameTest
         try
         {
             Start();
-            Play("wait 1");
+            // The download runs on its own clock: frames go on until the image is saved.
+            for (int i = 0; i < 500 && Directory.GetFiles(SaveFolder, "*_png.savegame").Length == 0; i++)
+            {
+                Thread.Sleep(10);
+                Play("wait 0.1");
+            }
         }
         finally
         {
