@@ -95,9 +95,10 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var boxes = Live<BoxCollider2D>().Where(b => !b.isTrigger).ToList();
-            var triggers = Live<CircleCollider2D>().Where(c => c.isTrigger).ToList();
+            var circles = Live<CircleCollider2D>();
+            var triggers = circles.Where(c => c.isTrigger).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
-            foreach (var circle in Live<CircleCollider2D>().Where(c => !c.isTrigger))
+            foreach (var circle in circles.Where(c => !c.isTrigger))
             {
                 var body = circle.GetComponent<Rigidbody2D>();
                 if (body == null || body.bodyType != RigidbodyType2D.Dynamic) continue;
