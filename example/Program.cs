@@ -202,6 +202,11 @@ public static class Example
             case "drag" when words.Length == 5:
                 var from = new PointerEventData { position = new Vector2(float.Parse(words[1]), float.Parse(words[2])) };
                 var to = new PointerEventData { position = new Vector2(float.Parse(words[3]), float.Parse(words[4])) };
+                if ((to.position - from.position).magnitude < 10)
+                {
+                    Console.WriteLine("the touch did not move past the drag threshold: no drag");
+                    break;
+                }
                 _game.OnBeginDrag(from);
                 Host.Frame();
                 _game.OnDrag(to);

@@ -256,9 +256,8 @@ public class AdsManager : MonoBehaviour
             _textureFullImage = www.texture;
             File.WriteAllBytes(Application.persistentDataPath + "/" + GetNameFullImage(linkFullImage) + ".savegame", www.bytes);
             Debug.Log("Inhouse - Download Success");
+            _isDownloaded = true;
         }
-
-        _isDownloaded = true;
     }
 
     private void LoadFullImage(string imageName)

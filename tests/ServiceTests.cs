@@ -58,6 +58,32 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
+    public void AnInhouseAdImageThatCantBeHadLeavesTheBannerAndTheInterstitial()
+    {
+        Directory.CreateDirectory(SaveFolder);
+        string config = Path.Combine(SaveFolder, "remote.json");
+        File.WriteAllText(config, $"{{\"LinkFullImage\": \"{new Uri(Path.Combine(SaveFolder, "gone.png"))}\", \"GameName\": \"Brick Quest\", \"LinkStore\": \"com.example.quest\", \"NumberShowAds\": \"1\"}}");
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
+        string played;
+        try
+        {
+            // The failed read ends on its own clock; frames go on past it.
+            played = Start();
+            Thread.Sleep(200);
+            played += Play("wait 0.1");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("REMOTE_CONFIG", null);
+        }
+
+        Assert.Contains("[ads] banner shown", played);
+        played += Play("pause", "resume", "pause", "resume", "wait 1");
+        Assert.Contains("[ads] interstitial shown", played);
+        Assert.DoesNotContain("[error]", played);
+    }
+
+    [Fact]
     public void EachGameStartReportsTheLastScoreToItsModesBoard()
     {
         Saved(7, 1, new BrickModel[0], mode: TypeMode.BALL_25);

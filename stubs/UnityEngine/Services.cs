@@ -155,7 +155,7 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            _download = url.StartsWith("file://") ? File.ReadAllBytesAsync(new Uri(url).LocalPath) : Http.GetByteArrayAsync(url);
+            _download = url.StartsWith("file://") ? Task.Run(() => File.ReadAllBytesAsync(new Uri(url).LocalPath)) : Http.GetByteArrayAsync(url);
         }
 
         public override bool keepWaiting => !_download.IsCompleted;
