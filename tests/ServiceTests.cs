@@ -27,22 +27,12 @@ public class ServiceTests : GameTest
         Directory.CreateDirectory(SaveFolder);
         string image = Path.Combine(SaveFolder, "quest.png");
         File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAEElEQVR4nGP4z8AAQQxwFgBB0gX7h/C5SAAAAABJRU5ErkJggg=="));
-        string config = Path.Combine(SaveFolder, "remote.json");
-        File.WriteAllText(config, $"{{\"LinkFullImage\": \"{new Uri(image)}\", \"GameName\": \"Brick Quest\", \"LinkStore\": \"com.example.quest\", \"NumberShowAds\": \"1\"}}");
-        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
-        try
+        StartWithRemoteConfig(image);
+        // The download runs on its own clock: frames go on until the image is saved.
+        for (int i = 0; i < 500 && Directory.GetFiles(SaveFolder, "*_png.savegame").Length == 0; i++)
         {
-            Start();
-            // The download runs on its own clock: frames go on until the image is saved.
-            for (int i = 0; i < 500 && Directory.GetFiles(SaveFolder, "*_png.savegame").Length == 0; i++)
-            {
-                Thread.Sleep(10);
-                Play("wait 0.1");
-            }
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("REMOTE_CONFIG", null);
+            Thread.Sleep(10);
+            Play("wait 0.1");
         }
 
         Assert.Contains("open: LayerTutorial, LayerInhouseAds", Play("pause", "resume", "pause", "resume", "wait 1", "show"));
@@ -61,26 +51,31 @@ public class ServiceTests : GameTest
     public void AnInhouseAdImageThatCantBeHadLeavesTheBannerAndTheInterstitial()
     {
         Directory.CreateDirectory(SaveFolder);
-        string config = Path.Combine(SaveFolder, "remote.json");
-        File.WriteAllText(config, $"{{\"LinkFullImage\": \"{new Uri(Path.Combine(SaveFolder, "gone.png"))}\", \"GameName\": \"Brick Quest\", \"LinkStore\": \"com.example.quest\", \"NumberShowAds\": \"1\"}}");
-        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
-        string played;
-        try
-        {
-            // The failed read ends on its own clock; frames go on past it.
-            played = Start();
-            Thread.Sleep(200);
-            played += Play("wait 0.1");
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("REMOTE_CONFIG", null);
-        }
+        string played = StartWithRemoteConfig(Path.Combine(SaveFolder, "gone.png"));
+        // The failed read ends on its own clock; frames go on past it.
+        Thread.Sleep(200);
+        played += Play("wait 0.1");
 
         Assert.Contains("[ads] banner shown", played);
         played += Play("pause", "resume", "pause", "resume", "wait 1");
         Assert.Contains("[ads] interstitial shown", played);
         Assert.DoesNotContain("[error]", played);
+    }
+
+    // Starts with a remote-config file, as the console would serve it, naming this image for one show.
+    string StartWithRemoteConfig(string image)
+    {
+        string config = Path.Combine(SaveFolder, "remote.json");
+        File.WriteAllText(config, $"{{\"LinkFullImage\": \"{new Uri(image)}\", \"GameName\": \"Brick Quest\", \"LinkStore\": \"com.example.quest\", \"NumberShowAds\": \"1\"}}");
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
+        try
+        {
+            return Start();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("REMOTE_CONFIG", null);
+        }
     }
 
     [Fact]
