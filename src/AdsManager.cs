@@ -104,7 +104,6 @@ public class AdsManager : MonoBehaviour
                 newFullImgGame = GetNameFullImage(_inhouseAdsModel.LinkFullImage);
                 if (!string.IsNullOrEmpty(_inhouseAdsModel.LinkFullImage) && _inhouseAdsModel.FullImgName != GetNameFullImage(_inhouseAdsModel.LinkFullImage))
                 {
-                    _inhouseAdsModel.FullImgName = newFullImgGame;
                     StartCoroutine("DownloadFullImage", _inhouseAdsModel.LinkFullImage);
                 }
 
@@ -224,6 +223,7 @@ public class AdsManager : MonoBehaviour
     {
         RemoveCallbackFullBanner();
         yield return new WaitForSeconds(30.0f);
+        _interstitial.Destroy();
         InitFullBanner();
     }
 
@@ -240,6 +240,7 @@ public class AdsManager : MonoBehaviour
     {
         Debug.Log("Close Ads");
         RemoveCallbackFullBanner();
+        _interstitial.Destroy();
         InitFullBanner();
     }
 
@@ -256,6 +257,8 @@ public class AdsManager : MonoBehaviour
             _textureFullImage = www.texture;
             File.WriteAllBytes(Application.persistentDataPath + "/" + GetNameFullImage(linkFullImage) + ".savegame", www.bytes);
             Debug.Log("Inhouse - Download Success");
+            _inhouseAdsModel.FullImgName = GetNameFullImage(linkFullImage);
+            SaveInhouseAdsModel(_inhouseAdsModel);
             _isDownloaded = true;
         }
     }

@@ -412,10 +412,17 @@ public class GameController : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
             Debug.Log("Load Game");
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/savedGames.abc", FileMode.Open);
-            _saveGame = (SaveGame)bf.Deserialize(file);
+            try
+            {
+                _saveGame = (SaveGame)bf.Deserialize(file);
+            }
+            catch (System.Exception)
+            {
+                _saveGame = null;
+            }
             file.Close();
 
-            if (_saveGame.IsGameOver)
+            if (_saveGame == null || _saveGame.IsGameOver)
             {
                 StartCoroutine("DelayToStart");
             }

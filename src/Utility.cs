@@ -13,7 +13,7 @@ public class Utility
         float mauSo2 = Mathf.Sqrt(Mathf.Pow(pointB.x, 2) + Mathf.Pow(pointB.y, 2));
 
         float cosAngle = tuSo / (mauSo1 * mauSo2);
-        float temp = Mathf.Acos(cosAngle);
+        float temp = Mathf.Acos(Mathf.Clamp01(cosAngle));
         // Radians to degrees: 1.5708 * 57.2958 gives 90.
         angleResult = temp * 57.295776f;
         return angleResult;

@@ -26,14 +26,9 @@ public class ServiceTests : GameTest
     {
         Directory.CreateDirectory(SaveFolder);
         string image = Path.Combine(SaveFolder, "quest.png");
-        File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAEElEQVR4nGP4z8AAQQxwFgBB0gX7h/C5SAAAAABJRU5ErkJggg=="));
+        File.WriteAllBytes(image, Convert.FromBase64String(Png));
         StartWithRemoteConfig(image);
-        // The download runs on its own clock: frames go on until the image is saved.
-        for (int i = 0; i < 500 && Directory.GetFiles(SaveFolder, "*_png.savegame").Length == 0; i++)
-        {
-            Thread.Sleep(10);
-            Play("wait 0.1");
-        }
+        WaitForTheDownload();
 
         Assert.Contains("open: LayerTutorial, LayerInhouseAds", Play("pause", "resume", "pause", "resume", "wait 1", "show"));
         Assert.Equal("Brick Quest", GameObject.Find("GameName").GetComponent<Text>().text);
@@ -48,10 +43,11 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void AnInhouseAdImageThatCantBeHadLeavesTheBannerAndTheInterstitial()
+    public void AnInhouseAdImageThatCantBeHadLeavesTheBannerAndTheInterstitialAndIsFetchedAgainTheNextDay()
     {
         Directory.CreateDirectory(SaveFolder);
-        string played = StartWithRemoteConfig(Path.Combine(SaveFolder, "gone.png"));
+        string image = Path.Combine(SaveFolder, "gone.png");
+        string played = StartWithRemoteConfig(image);
         // The failed read ends on its own clock; frames go on past it.
         Thread.Sleep(200);
         played += Play("wait 0.1");
@@ -60,6 +56,29 @@ public class ServiceTests : GameTest
         played += Play("pause", "resume", "pause", "resume", "wait 1");
         Assert.Contains("[ads] interstitial shown", played);
         Assert.DoesNotContain("[error]", played);
+
+        // A day later the image can be had, and that day's fetch downloads it.
+        File.WriteAllBytes(image, Convert.FromBase64String(Png));
+        string model = Path.Combine(SaveFolder, "inhouseads.savegame");
+        InhouseAdsModel saved = JsonUtility.FromJson<InhouseAdsModel>(File.ReadAllText(model));
+        saved.LastDay = DateTime.Now.AddDays(-1).ToString();
+        File.WriteAllText(model, JsonUtility.ToJson(saved));
+        Example.Quit();
+        StartWithRemoteConfig(image);
+        WaitForTheDownload();
+        Assert.Single(Directory.GetFiles(SaveFolder, "*_png.savegame"));
+    }
+
+    const string Png = "iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAEElEQVR4nGP4z8AAQQxwFgBB0gX7h/C5SAAAAABJRU5ErkJggg==";
+
+    // The download runs on its own clock: frames go on until the image is saved.
+    void WaitForTheDownload()
+    {
+        for (int i = 0; i < 500 && Directory.GetFiles(SaveFolder, "*_png.savegame").Length == 0; i++)
+        {
+            Thread.Sleep(10);
+            Play("wait 0.1");
+        }
     }
 
     // Starts with a remote-config file, as the console would serve it, naming this image for one show.

@@ -50,6 +50,8 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded() => _loaded;
 
+        public void Destroy() => _loaded = false;
+
         // Shown, then closed by the player.
         public void Show()
         {
