@@ -90,7 +90,6 @@ public class AdsManager : MonoBehaviour
     private IEnumerator IsFectchFinish()
     {
         FirebaseRemoteConfig.FetchAsync();
-        string newFullImgGame = string.Empty;
         while (true)
         {
             if (FirebaseRemoteConfig.ActivateFetched())
@@ -101,7 +100,6 @@ public class AdsManager : MonoBehaviour
                 _inhouseAdsModel.NumberShowAds = int.Parse(FirebaseRemoteConfig.GetValue(NUMBER_SHOW_ADS).StringValue);
                 _inhouseAdsModel.ShowDescript();
                 //Download new full image
-                newFullImgGame = GetNameFullImage(_inhouseAdsModel.LinkFullImage);
                 if (!string.IsNullOrEmpty(_inhouseAdsModel.LinkFullImage) && _inhouseAdsModel.FullImgName != GetNameFullImage(_inhouseAdsModel.LinkFullImage))
                 {
                     StartCoroutine("DownloadFullImage", _inhouseAdsModel.LinkFullImage);
